@@ -75,7 +75,6 @@ public class MonoBehaviour : Behaviour
     public MonoBehaviour(IntPtr intPtr) { }
     internal void Send(string method, params object[] args) => GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);
     public void Invoke(string methodName, float time) => queue.Add((Time.time + time, this, methodName));
-    public void CancelInvoke() => queue.RemoveAll(q => q.by == this);
     public void CancelInvoke(string methodName) => queue.RemoveAll(q => q.by == this && q.method == methodName);
 
     public static bool RunNext(float until)

@@ -51,8 +51,10 @@ public class TriggerJobsTests
         var feetOnly = Run("layer=FeetOnly", "enter=Crate", "enter=Feet");
         Assert.False(Fired(feetOnly[3]));
         Assert.True(Fired(feetOnly[4]));
-        Assert.False(Fired(Run("layer=EnemyColliders", "enter=Feet")[^1]));
-        Assert.True(Fired(Run("layer=EnemyColliders", "enter=Zombie")[^1]));
+        var enemies = Run("layer=EnemyColliders", "enter=Feet", "enter=Zombie");
+        Assert.False(Fired(enemies[3]));
+        Assert.True(Fired(enemies[4]));
+        Assert.False(Playing(Run("layer=FeetOnly", "triggerRepeatDelay=0", "audSrcActive=true", "enter=Feet", "wait=2", "enter=Crate")[^1]));
 
         var unique = Run("uniqueActivatorOnly=true", "enter=Crate", "enter=Key");
         Assert.Equal("An object: Crate attempted to activate a unique-activator-only trigger: Trigger", unique[2]);
@@ -82,6 +84,7 @@ public class TriggerJobsTests
         Assert.True(Playing(Run("triggerRepeatDelay=0", "audSrcActive=true", "enter=Feet", "wait=1", "enter=Feet")[^1]));
         Assert.True(Playing(Run("cycleCollidersOnRepeat=true", "audSrcActive=true", "enter=Feet", "wait=2")[^1]));
         Assert.False(Playing(Run("audSrcActive=true", "enter=Feet", "wait=2")[^1]));
+        Assert.True(Playing(Run("cancelTriggerDelayedActionOnExit=true", "audSrcActive=true", "enter=Feet", "wait=0.5", "exit=Feet", "wait=2", "enter=Feet")[^1]));
     }
 
     [Fact]

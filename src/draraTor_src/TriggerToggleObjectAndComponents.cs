@@ -111,8 +111,7 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         string layerName = LayerMask.LayerToName(gameObject.layer);
         collidedWithTriggerObj = other;
 
-        if (other.gameObject.name == "Inventory" || other.gameObject.name == "Feet" || other.gameObject.name == "Knee")
-        playerIsCollider = true;
+        playerIsCollider = other.gameObject.name == "Inventory" || other.gameObject.name == "Feet" || other.gameObject.name == "Knee";
         if (layerName == "FeetOnly" || layerName == "HandOnly") playerOnlyAllowed = true;
         if (layerName == "EnemyColliders") enemyOnlyAllowed = true;
 
@@ -285,7 +284,7 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         string layerName = LayerMask.LayerToName(gameObject.layer);
         collidedWithTriggerObj = other;
 
-        if (other.gameObject.name == "Inventory" || other.gameObject.name == "Feet" || other.gameObject.name == "Knee") playerIsCollider = true;
+        playerIsCollider = other.gameObject.name == "Inventory" || other.gameObject.name == "Feet" || other.gameObject.name == "Knee";
         if (layerName == "FeetOnly" || layerName == "HandOnly") playerOnlyAllowed = true;
         if (layerName == "EnemyColliders") enemyOnlyAllowed = true;
 
@@ -303,7 +302,7 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         }
 
         if (cancelTriggerDelayedActionOnExit){
-            CancelInvoke();
+            CancelInvoke(nameof(HandleTrigger));
             if (!triggerHasBeenHandled) isTriggered = false;
         }
     }
