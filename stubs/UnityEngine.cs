@@ -16,7 +16,7 @@ public class Object
 public class Component : Object
 {
     public GameObject gameObject { get; internal set; }
-    public override string name { get => gameObject.name; set => gameObject.name = value; }
+    public override string name => gameObject.name;
     public T GetComponent<T>() => gameObject.GetComponent<T>();
     public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 }
