@@ -31,7 +31,8 @@ public static class Program
         audio.clip = new AudioClip { length = 1 };
         trigger.AddComponent<RFX4_TransformMotion>().EffectsOnCollision.AddRange(new[] { target, new GameObject("Key") });
 
-        var values = args.Select(a => a.Split('=')).Where(a => !steps.Contains(a[0])).ToDictionary(a => a[0], a => a[1]);
+        var split = args.Select(a => a.Split('=')).ToArray();
+        var values = split.Where(a => !steps.Contains(a[0])).ToDictionary(a => a[0], a => a[1]);
         if (!CustomMonoBehaviourHandler.AddMonoBehaviour(trigger, "TriggerToggleObjectAndComponents", values))
         {
             Console.WriteLine("TriggerToggleObjectAndComponents is not registered");
@@ -46,10 +47,10 @@ public static class Program
             + $", AudioSource {audio.enabled} playing {audio.isPlaying}");
 
         Print("start");
-        foreach (var step in args.Where(a => steps.Contains(a.Split('=')[0])))
+        foreach (var step in split.Where(a => steps.Contains(a[0])))
         {
-            var value = step.Split('=').Last();
-            switch (step.Split('=')[0])
+            var value = step[^1];
+            switch (step[0])
             {
                 case "layer": trigger.layer = LayerMask.NameToLayer(value); break;
                 case "enter": inside.Add(Touch(value)); trigger.SendMessage("OnTriggerEnter", inside.Last()); break;
@@ -67,7 +68,7 @@ public static class Program
                     Time.time = end;
                     break;
             }
-            Print(step);
+            Print(string.Join("=", step));
         }
         return 0;
     }
