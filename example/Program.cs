@@ -23,7 +23,7 @@ public static class Program
         var target = new GameObject("Target");
         var lamp = new GameObject("Lamp");
         lamp.transform.SetParent(target.transform);
-        var parts = new[] { typeof(MeshRenderer), typeof(BoxCollider), typeof(SphereCollider), typeof(CapsuleCollider), typeof(MeshCollider), typeof(ParticleSystem), typeof(Animator), typeof(Camera) }.Select(lamp.AddComponent).ToArray();
+        var parts = new[] { typeof(MeshRenderer), typeof(BoxCollider), typeof(BoxCollider), typeof(SphereCollider), typeof(CapsuleCollider), typeof(MeshCollider), typeof(ParticleSystem), typeof(Animator), typeof(Camera), typeof(AudioSource), typeof(AudioSource) }.Select(lamp.AddComponent).ToArray();
         var trigger = new GameObject("Trigger");
         var box = trigger.AddComponent<BoxCollider>();
         box.isTrigger = true;
@@ -44,7 +44,7 @@ public static class Program
         Collider Touch(string name) => new GameObject(name).AddComponent<BoxCollider>();
         void Print(string step) => Console.WriteLine($"{step}: Target {target.activeSelf}, "
             + string.Join(", ", parts.Select(p => $"{p.GetType().Name} {(p is ParticleSystem particles ? particles.isEmitting : ((Behaviour)p).enabled)}"))
-            + $", AudioSource {audio.enabled} playing {audio.isPlaying}");
+            + $", trigger AudioSource {audio.enabled} playing {audio.isPlaying}");
 
         Print("start");
         foreach (var step in split.Where(a => steps.Contains(a[0])))

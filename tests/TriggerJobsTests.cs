@@ -39,9 +39,9 @@ public class TriggerJobsTests
     [Fact]
     public void ToggleSetsTheTargetAndEachComponentKindToItsFlag()
     {
-        Assert.Equal("enter=Feet: Target True, MeshRenderer True, BoxCollider False, SphereCollider False, CapsuleCollider False, MeshCollider False, ParticleSystem True, Animator False, Camera False, AudioSource True playing True",
+        Assert.Equal("enter=Feet: Target True, MeshRenderer True, BoxCollider False, BoxCollider False, SphereCollider False, CapsuleCollider False, MeshCollider False, ParticleSystem True, Animator False, Camera False, AudioSource True, AudioSource True, trigger AudioSource True playing True",
             Run("objActive=true", "meshActive=true", "particleSystemActive=true", "audSrcActive=true", "enter=Feet")[^1]);
-        Assert.Equal("enter=Feet: Target False, MeshRenderer False, BoxCollider True, SphereCollider False, CapsuleCollider True, MeshCollider False, ParticleSystem False, Animator True, Camera True, AudioSource False playing False",
+        Assert.Equal("enter=Feet: Target False, MeshRenderer False, BoxCollider True, BoxCollider True, SphereCollider False, CapsuleCollider True, MeshCollider False, ParticleSystem False, Animator True, Camera True, AudioSource False, AudioSource False, trigger AudioSource True playing True",
             Run("boxColliderActive=true", "capsuleColliderActive=true", "animatorActive=true", "cameraActive=true", "enter=Feet")[^1]);
     }
 
@@ -54,7 +54,7 @@ public class TriggerJobsTests
         var enemies = Run("layer=EnemyColliders", "enter=Feet", "enter=Zombie");
         Assert.False(Fired(enemies[3]));
         Assert.True(Fired(enemies[4]));
-        Assert.False(Playing(Run("layer=FeetOnly", "triggerRepeatDelay=0", "audSrcActive=true", "enter=Feet", "wait=2", "enter=Crate")[^1]));
+        Assert.False(Playing(Run("layer=FeetOnly", "triggerRepeatDelay=0", "enter=Feet", "wait=2", "enter=Crate")[^1]));
 
         var unique = Run("uniqueActivatorOnly=true", "enter=Crate", "enter=Key");
         Assert.Equal("An object: Crate attempted to activate a unique-activator-only trigger: Trigger", unique[2]);
@@ -77,20 +77,20 @@ public class TriggerJobsTests
     [Fact]
     public void RepeatFiresAgainOnlyAsSet()
     {
-        Assert.False(Playing(Run("triggerRepeat=Never", "audSrcActive=true", "enter=Feet", "wait=2", "enter=Feet")[^1]));
-        var delayed = Run("triggerRepeatDelay=2", "audSrcActive=true", "enter=Feet", "wait=1.5", "enter=Feet", "wait=1", "enter=Feet");
+        Assert.False(Playing(Run("triggerRepeat=Never", "enter=Feet", "wait=2", "enter=Feet")[^1]));
+        var delayed = Run("triggerRepeatDelay=2", "enter=Feet", "wait=1.5", "enter=Feet", "wait=1", "enter=Feet");
         Assert.False(Playing(delayed[4]));
         Assert.True(Playing(delayed[^1]));
-        Assert.True(Playing(Run("triggerRepeatDelay=0", "audSrcActive=true", "enter=Feet", "wait=1", "enter=Feet")[^1]));
-        Assert.True(Playing(Run("cycleCollidersOnRepeat=true", "audSrcActive=true", "enter=Feet", "wait=2")[^1]));
-        Assert.False(Playing(Run("audSrcActive=true", "enter=Feet", "wait=2")[^1]));
-        Assert.True(Playing(Run("cancelTriggerDelayedActionOnExit=true", "audSrcActive=true", "enter=Feet", "wait=0.5", "exit=Feet", "wait=2", "enter=Feet")[^1]));
+        Assert.True(Playing(Run("triggerRepeatDelay=0", "enter=Feet", "wait=1", "enter=Feet")[^1]));
+        Assert.True(Playing(Run("cycleCollidersOnRepeat=true", "enter=Feet", "wait=2")[^1]));
+        Assert.False(Playing(Run("enter=Feet", "wait=2")[^1]));
+        Assert.True(Playing(Run("cancelTriggerDelayedActionOnExit=true", "enter=Feet", "wait=0.5", "exit=Feet", "wait=2", "enter=Feet")[^1]));
     }
 
     [Fact]
     public void PlayerDeathResetsOnlyWhenSet()
     {
-        Assert.True(Playing(Run("triggerRepeat=Never", "resetOnPlayerDeath=true", "audSrcActive=true", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
-        Assert.False(Playing(Run("triggerRepeat=Never", "audSrcActive=true", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
+        Assert.True(Playing(Run("triggerRepeat=Never", "resetOnPlayerDeath=true", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
+        Assert.False(Playing(Run("triggerRepeat=Never", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
     }
 }

@@ -175,26 +175,26 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
 
             foreach (var x in targetGameObj.GetComponentsInChildren<BoxCollider>())
             {
-                if (boxColliderActive){ x.GetComponent<BoxCollider>().enabled = true; }
-                else{ x.GetComponent<BoxCollider>().enabled = false; }
+                if (boxColliderActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<SphereCollider>())
             {
-                if (sphereColliderActive){ x.GetComponent<SphereCollider>().enabled = true; }
-                else{ x.GetComponent<SphereCollider>().enabled = false; }
+                if (sphereColliderActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<CapsuleCollider>())
             {
-                if (capsuleColliderActive){ x.GetComponent<CapsuleCollider>().enabled = true; }
-                else{ x.GetComponent<CapsuleCollider>().enabled = false; }
+                if (capsuleColliderActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<MeshCollider>())
             {
-                if (meshColliderActive){ x.GetComponent<MeshCollider>().enabled = true; }
-                else{ x.GetComponent<MeshCollider>().enabled = false; }
+                if (meshColliderActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<ParticleSystem>())
@@ -215,10 +215,10 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
                 else{ x.GetComponent<Camera>().enabled = false; }
             }
 
-            foreach (var aud in gameObject.GetComponentsInChildren<AudioSource>())
+            foreach (var aud in targetGameObj.GetComponentsInChildren<AudioSource>())
             {
-                if (audSrcActive){ aud.GetComponent<AudioSource>().enabled = true; }
-                else{ aud.GetComponent<AudioSource>().enabled = false; }
+                if (audSrcActive){ aud.enabled = true; }
+                else{ aud.enabled = false; }
             }
 
             if (objActive){ targetGameObj.SetActive(true); }
