@@ -85,12 +85,14 @@ public class TriggerJobsTests
         Assert.True(Playing(Run("cycleCollidersOnRepeat=true", "enter=Feet", "wait=2")[^1]));
         Assert.False(Playing(Run("enter=Feet", "wait=2")[^1]));
         Assert.True(Playing(Run("cancelTriggerDelayedActionOnExit=true", "enter=Feet", "wait=0.5", "exit=Feet", "wait=2", "enter=Feet")[^1]));
+        Assert.True(Playing(Run("triggerRepeatDelay=0", "triggerDelay=1", "cancelTriggerDelayedActionOnExit=true", "enter=Feet", "wait=1", "enter=Feet", "wait=0.5", "exit=Feet", "enter=Feet", "wait=1")[^1]));
     }
 
     [Fact]
     public void PlayerDeathResetsOnlyWhenSet()
     {
         Assert.True(Playing(Run("triggerRepeat=Never", "resetOnPlayerDeath=true", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
+        Assert.True(Playing(Run("triggerRepeat=Never", "resetOnPlayerDeath=true", "triggerDelay=1", "cancelTriggerDelayedActionOnExit=true", "enter=Feet", "wait=1", "die", "enter=Feet", "wait=0.5", "exit=Feet", "enter=Feet", "wait=1")[^1]));
         Assert.False(Playing(Run("triggerRepeat=Never", "enter=Feet", "wait=2", "die", "enter=Feet")[^1]));
     }
 }

@@ -243,7 +243,7 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         }
         else if (triggerRepeat == TriggerRepeat.Always)
         {
-            if (triggerRepeatDelay == 0f)  isTriggered = false;
+            if (triggerRepeatDelay == 0f)  isTriggered = triggerHasBeenHandled = false;
             else  Invoke(nameof(TriggerReset), triggerRepeatDelay);
         }
     }
@@ -311,6 +311,6 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
     private void CMIHookOnPlayerDeath()
     {
         if (resetOnPlayerDeath)
-            isTriggered = false;
+            isTriggered = triggerHasBeenHandled = false;
     }
 }
