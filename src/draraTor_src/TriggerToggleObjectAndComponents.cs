@@ -169,8 +169,8 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         {
             foreach (var x in targetGameObj.GetComponentsInChildren<MeshRenderer>())
             {
-                if (meshActive){ x.GetComponent<MeshRenderer>().enabled = true; }
-                else{ x.GetComponent<MeshRenderer>().enabled = false; }
+                if (meshActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<BoxCollider>())
@@ -205,14 +205,14 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
 
             foreach (var x in targetGameObj.GetComponentsInChildren<Animator>())
             {
-                if (animatorActive){ x.GetComponent<Animator>().enabled = true; }
-                else{ x.GetComponent<Animator>().enabled = false; }
+                if (animatorActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var x in targetGameObj.GetComponentsInChildren<Camera>())
             {
-                if (cameraActive){ x.GetComponent<Camera>().enabled = true; }
-                else{ x.GetComponent<Camera>().enabled = false; }
+                if (cameraActive){ x.enabled = true; }
+                else{ x.enabled = false; }
             }
 
             foreach (var aud in targetGameObj.GetComponentsInChildren<AudioSource>())
