@@ -78,7 +78,7 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
     {
         Random.InitState((int)System.DateTime.Now.Ticks);
 
-        // — Adapt RFX4_TransformMotion: grab targetGameObj & uniqueActivatorObj
+        // the map hands targetGameObj & uniqueActivatorObj in RFX4_TransformMotion's list
         var tm = GetComponent<RFX4_TransformMotion>();
         targetGameObj = tm.EffectsOnCollision[0];
 
@@ -92,9 +92,8 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         }
 
         UnityEngine.Object.Destroy(tm);
-        // — end RFX4_TransformMotion adaptation
 
-        // capture trigger‐enabled colliders for cyclingOnRepeat
+        // capture trigger‐enabled colliders for cycleCollidersOnRepeat
         foreach (var bc in GetComponents<BoxCollider>())
             if (bc && bc.isTrigger && !triggerBoxes.Contains(bc))
                 triggerBoxes.Add(bc);
@@ -153,15 +152,13 @@ public class TriggerToggleObjectAndComponents : MonoBehaviour
         HandleTriggerRepeat();
     }
 
-    // ——— attached log class helper ———
     public static class MapLogger
     {
-            public static void Log(string args)
+        public static void Log(string args)
         {
             MelonLoader.MelonLogger.Msg(args);
         }
     }
-    // ——— end helpers ———
 
     private void ToggleObjectAndComponents()
     {
